@@ -32,7 +32,7 @@ namespace HighlandSongJapanesePatch
             // Apply Harmony Patches
             Harmony harmony = new Harmony("com.antigravity.highlandsong.japanese");
             // Applies only the patch methods declared in Patches.
-            harmony.PatchAll(typeof(Patches));
+            harmony.CreateClassProcessor(typeof(Patches)).Patch();
             Logger.LogInfo("[HighlandSongJapanesePatch] Harmony patches applied.");
         }
 
