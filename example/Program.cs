@@ -29,7 +29,7 @@ while ((line = Console.ReadLine()) != null)
 
     Console.WriteLine($"ProcessText:            {InkStylingUtility.ProcessText(line)}");
     Console.WriteLine($"ExhaustifyDialogueText: [{InkStylingUtility.ExhaustifyDialogueText(InkStylingUtility.ProcessText(line))}]");
-    InkInstructionParserUtility.TryParseDialogue("MOIRA: " + line, out string speaker, out string content);
+    InkInstructionParserUtility.TryParseDialogue("HIKER: " + line, out string speaker, out string content);
     Console.WriteLine($"TryParseDialogue:       {speaker}: {content}");
 
     AnimatedTextView animated = new AnimatedTextView();

@@ -14,14 +14,11 @@ namespace UnityEngine
     public class Object
     {
         // Every object created stays loaded: nothing here unloads a scene.
-        private static readonly List<Object> loaded = new List<Object>();
+        internal static readonly List<Object> loaded = new List<Object>();
 
         public Object()
         {
-            lock (loaded)
-            {
-                loaded.Add(this);
-            }
+            loaded.Add(this);
         }
 
         public string name { get; set; }
@@ -30,14 +27,6 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             // No scene is ever unloaded, so every object already survives.
-        }
-
-        internal static T[] FindAll<T>() where T : Object
-        {
-            lock (loaded)
-            {
-                return loaded.OfType<T>().ToArray();
-            }
         }
     }
 
@@ -55,7 +44,7 @@ namespace UnityEngine
     {
         public static T[] FindObjectsOfTypeAll<T>() where T : Object
         {
-            return Object.FindAll<T>();
+            return Object.loaded.OfType<T>().ToArray();
         }
     }
 

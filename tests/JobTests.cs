@@ -67,8 +67,8 @@ public class JobTests
     [Fact]
     public void ParsedDialogue_IsTranslated()
     {
-        Assert.True(InkInstructionParserUtility.TryParseDialogue("MOIRA: The wind is cold on the hill.", out string speaker, out string content));
-        Assert.Equal("MOIRA", speaker);
+        Assert.True(InkInstructionParserUtility.TryParseDialogue("HIKER: The wind is cold on the hill.", out string speaker, out string content));
+        Assert.Equal("HIKER", speaker);
         Assert.Equal("丘の上の風は冷たい。", content);
         Assert.False(InkInstructionParserUtility.TryParseDialogue("Journal", out _, out content));
         Assert.Null(content);
