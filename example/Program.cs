@@ -27,8 +27,9 @@ while ((line = Console.ReadLine()) != null)
     update.Invoke(plugin, null);
     Console.WriteLine($"> {line}");
 
-    Console.WriteLine($"ProcessText:            {InkStylingUtility.ProcessText(line)}");
-    Console.WriteLine($"ExhaustifyDialogueText: [{InkStylingUtility.ExhaustifyDialogueText(InkStylingUtility.ProcessText(line))}]");
+    string processed = InkStylingUtility.ProcessText(line);
+    Console.WriteLine($"ProcessText:            {processed}");
+    Console.WriteLine($"ExhaustifyDialogueText: [{InkStylingUtility.ExhaustifyDialogueText(processed)}]");
     InkInstructionParserUtility.TryParseDialogue("HIKER: " + line, out string speaker, out string content);
     Console.WriteLine($"TryParseDialogue:       {speaker}: {content}");
 

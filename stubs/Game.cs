@@ -30,7 +30,7 @@ public static class InkInstructionParserUtility
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static bool TryParseDialogue(string instruction, out string speaker, out string content)
     {
-        Match match = Regex.Match(instruction ?? "", @"^\s*([^:]+?)\s*:\s*(.*)$", RegexOptions.Singleline);
+        Match match = Regex.Match(instruction, @"^\s*([^:]+?)\s*:\s*(.*)$", RegexOptions.Singleline);
         speaker = match.Success ? match.Groups[1].Value : null;
         content = match.Success ? match.Groups[2].Value : null;
         return match.Success;
