@@ -474,7 +474,7 @@ namespace HighlandSongJapanesePatch
 
     public static class Patches
     {
-        // 1. Core formatting pipeline & text results intercept
+        // Core formatting pipeline & text results intercept
         [HarmonyPatch(typeof(InkStylingUtility), "ProcessText")]
         [HarmonyPostfix]
         public static void Postfix_InkStylingUtility_ProcessText(string text, ref string __result)
@@ -496,7 +496,7 @@ namespace HighlandSongJapanesePatch
             }
         }
 
-        // 2. Skip Exhaustify padding if string is Japanese (prevents alignment offsets)
+        // Skip Exhaustify padding if string is Japanese (prevents alignment offsets)
         [HarmonyPatch(typeof(InkStylingUtility), "ExhaustifyDialogueText")]
         [HarmonyPrefix]
         public static bool Prefix_ExhaustifyDialogueText(string dialogueLine, ref string __result)
@@ -511,7 +511,7 @@ namespace HighlandSongJapanesePatch
             return true;
         }
 
-        // 3. Patch direct dialogue string parser 
+        // Patch direct dialogue string parser
         [HarmonyPatch(typeof(InkInstructionParserUtility), "TryParseDialogue")]
         [HarmonyPostfix]
         public static void Postfix_TryParseDialogue(bool __result, ref string content)
@@ -522,7 +522,7 @@ namespace HighlandSongJapanesePatch
             }
         }
 
-        // 4. Patch AnimatedTextView.Setup (tokenizes text for word-by-word left-to-right fade!)
+        // Patch AnimatedTextView.Setup (tokenizes text for word-by-word left-to-right fade!)
         [HarmonyPatch(typeof(AnimatedTextView), "Setup")]
         [HarmonyPrefix]
         public static void Prefix_AnimatedTextView_Setup(ref string text)
@@ -536,7 +536,7 @@ namespace HighlandSongJapanesePatch
             }
         }
 
-        // 5. Patch DialogueBubbleView.Setup
+        // Patch DialogueBubbleView.Setup
         [HarmonyPatch(typeof(DialogueBubbleView), "Setup")]
         [HarmonyPrefix]
         public static void Prefix_DialogueBubbleView_Setup(ref string textString)
@@ -547,7 +547,7 @@ namespace HighlandSongJapanesePatch
             }
         }
 
-        // 6. Patch System Dialogue Setup (UI pop-up dialog boxes)
+        // Patch System Dialogue Setup (UI pop-up dialog boxes)
         [HarmonyPatch(typeof(Dialogue), "Show")]
         [HarmonyPrefix]
         public static void Prefix_Dialogue_Show(ref string title, ref string subtitle, ref string buttonPrimaryText, ref string buttonSecondaryText)
@@ -558,7 +558,7 @@ namespace HighlandSongJapanesePatch
             if (!string.IsNullOrEmpty(buttonSecondaryText)) buttonSecondaryText = HighlandSongJapanesePlugin.TranslateText(buttonSecondaryText);
         }
 
-        // 7. Patch DialogueButton.Setup
+        // Patch DialogueButton.Setup
         [HarmonyPatch(typeof(DialogueButton), "Setup")]
         [HarmonyPrefix]
         public static void Prefix_DialogueButton_Setup(ref string labelText)
@@ -569,7 +569,7 @@ namespace HighlandSongJapanesePatch
             }
         }
 
-        // 8. Patch ChoicesWidgetChoice Setup
+        // Patch ChoicesWidgetChoice Setup
         [HarmonyPatch(typeof(ChoicesWidgetChoice), "Setup")]
         [HarmonyPrefix]
         public static void Prefix_ChoicesWidgetChoice_Setup(ref GameChoice choice)
@@ -580,7 +580,7 @@ namespace HighlandSongJapanesePatch
             }
         }
 
-        // 9. Journals Cache interceptors
+        // Journals Cache interceptors
         [HarmonyPatch(typeof(JournalInkContentCache), "GetFactDescription")]
         [HarmonyPostfix]
         public static void Postfix_GetFactDescription(ref string __result)
@@ -601,7 +601,7 @@ namespace HighlandSongJapanesePatch
             }
         }
 
-        // 10. TMP_Text.text prefix interceptor: makes sure the fallback font exists and translates the text
+        // TMP_Text.text prefix interceptor: makes sure the fallback font exists and translates the text
         [HarmonyPatch(typeof(TMP_Text), "set_text")]
         [HarmonyPrefix]
         public static void Prefix_TMP_Text_set_text(ref string value)
