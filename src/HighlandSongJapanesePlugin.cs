@@ -79,8 +79,7 @@ namespace HighlandSongJapanesePatch
                     return;
                 }
 
-                string[] lines = File.ReadAllLines(tsvPath, System.Text.Encoding.UTF8);
-                foreach (string line in lines)
+                foreach (string line in File.ReadAllLines(tsvPath, System.Text.Encoding.UTF8))
                 {
                     if (string.IsNullOrEmpty(line)) continue;
                     int tabIndex = line.IndexOf('\t');
@@ -459,7 +458,7 @@ namespace HighlandSongJapanesePatch
             }
 
             // Rejoin with single spaces
-            string joined = string.Join(" ", tokens.ToArray());
+            string joined = string.Join(" ", tokens);
             // Each newline token was joined with spaces on both sides. This removes them, e.g.
             // "こんに \n ちは" becomes "こんに\nちは".
             return joined.Replace(" \n ", "\n").Replace(" \n", "\n").Replace("\n ", "\n");
